@@ -1,0 +1,5 @@
+public enum MoveDirection
+{
+    X,
+    Z
+}
