@@ -286,9 +286,9 @@ public class GameManager : MonoBehaviour
                                     if (lp.y > fp.y)
                                     {
                                         Debug.Log("Up Swipe");
-                                        // Only applies when more than one tagged cube exists, so
-                                        // the base block can't be turned into ice.
-                                        if (GameObject.FindGameObjectsWithTag("cube").Length > 1)
+                                        // The block just spawned is tagged too, so only more than
+                                        // two tagged cubes mean the base block is not the top one.
+                                        if (GameObject.FindGameObjectsWithTag("cube").Length > 2)
                                         {
 
                                             int coins = PlayerPrefs.GetInt("coins");
