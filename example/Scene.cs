@@ -140,13 +140,13 @@ public static class Scene
             case null:
                 break;
             case "tap":
-                Touches(Middle, 0, Middle, TouchPhase.Stationary, false);
+                Touches(0, Middle, TouchPhase.Stationary, false);
                 break;
             case "hold":
-                Touches(Middle, Count(1, 0), Middle, TouchPhase.Stationary, true);
+                Touches(Count(1, 0), Middle, TouchPhase.Stationary, true);
                 break;
             case "swipe" when words.Length > 1 && Directions.ContainsKey(words[1]):
-                Touches(Middle, Count(2, 3), Middle + Directions[words[1]] * 400, TouchPhase.Moved, false);
+                Touches(Count(2, 3), Middle + Directions[words[1]] * 400, TouchPhase.Moved, false);
                 break;
             case "click":
                 Click(words.ElementAtOrDefault(1));
@@ -180,13 +180,13 @@ public static class Scene
         }
     }
 
-    /// <summary>A touch begins at from, stays for the frames between, and ends at to.</summary>
-    static void Touches(Vector3 from, int frames, Vector3 to, TouchPhase between, bool reportBeforeRelease)
+    /// <summary>A touch begins in the middle of the screen, stays for the frames between, and ends at to.</summary>
+    static void Touches(int frames, Vector3 to, TouchPhase between, bool reportBeforeRelease)
     {
-        Frame(false, from, TouchPhase.Began);
+        Frame(false, Middle, TouchPhase.Began);
         for (int i = 1; i <= frames; i++)
         {
-            Frame(false, Vector3.Lerp(from, to, (float)i / (frames + 1)), between);
+            Frame(false, Vector3.Lerp(Middle, to, (float)i / (frames + 1)), between);
         }
         if (reportBeforeRelease)
         {
