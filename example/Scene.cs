@@ -236,7 +236,7 @@ public static class Scene
         Frame(false);
     }
 
-    static T InOverlay<T>(string name) where T : Component => overlay?.transform.Find(name).GetComponent<T>();
+    public static T InOverlay<T>(string name) where T : Component => overlay?.transform.Find(name).GetComponent<T>();
 
     static string Shown(Behaviour b) => b != null && b.isActiveAndEnabled ? "shown" : "hidden";
 

@@ -49,8 +49,6 @@ public class JobTests : IDisposable
 
     static MovingCube Newest() => GameObject.FindGameObjectsWithTag("cube").Last().GetComponent<MovingCube>();
 
-    static Button OverlayButton(string name) => Scene.overlay.transform.Find(name).GetComponent<Button>();
-
     static float[] CoinHeights() => GameObject.FindGameObjectsWithTag("coin").Select(c => c.transform.position.y).ToArray();
 
     public void Dispose() => Environment.SetEnvironmentVariable("PLAY_GAMES_ACCOUNT", null);
@@ -215,14 +213,14 @@ public class JobTests : IDisposable
         Environment.SetEnvironmentVariable("PLAY_GAMES_ACCOUNT", "Ada");
         Launch();
         Play("click signin", "click leaderboard");
-        Assert.Equal("Signed in as: Ada", Scene.overlay.transform.Find("authStatus").GetComponent<TMPro.TextMeshProUGUI>().text);
-        Assert.False(OverlayButton("signInButton").isActiveAndEnabled);
-        Assert.True(OverlayButton("ldrButton").isActiveAndEnabled);
+        Assert.Equal("Signed in as: Ada", Scene.InOverlay<TMPro.TextMeshProUGUI>("authStatus").text);
+        Assert.False(Scene.InOverlay<Button>("signInButton").isActiveAndEnabled);
+        Assert.True(Scene.InOverlay<Button>("ldrButton").isActiveAndEnabled);
         Assert.True(PlayerPrefs.HasKey("authenticated_user"));
         Assert.Equal(1, Logged("Leaderboard shown"));
 
         Launch(true, NoAdSeed, "authenticated_user");
-        Assert.True(OverlayButton("ldrButton").isActiveAndEnabled);
+        Assert.True(Scene.InOverlay<Button>("ldrButton").isActiveAndEnabled);
     }
 
     [Fact]
@@ -263,13 +261,13 @@ public class JobTests : IDisposable
     public void WithoutSignInThereIsNoLeaderboard()
     {
         Launch();
-        OverlayButton("ldrButton").onClick.Invoke();
+        Scene.InOverlay<Button>("ldrButton").onClick.Invoke();
         Assert.Equal(1, Logged("Cannot show leaderboard"));
         Assert.Equal(0, Logged("Leaderboard shown"));
 
         Play("click signin");
-        Assert.Equal("Sign-in failed", Scene.overlay.transform.Find("authStatus").GetComponent<TMPro.TextMeshProUGUI>().text);
-        Assert.False(OverlayButton("ldrButton").isActiveAndEnabled);
+        Assert.Equal("Sign-in failed", Scene.InOverlay<TMPro.TextMeshProUGUI>("authStatus").text);
+        Assert.False(Scene.InOverlay<Button>("ldrButton").isActiveAndEnabled);
         Assert.False(PlayerPrefs.HasKey("authenticated_user"));
     }
 }
