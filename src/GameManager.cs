@@ -76,7 +76,7 @@ public class GameManager : MonoBehaviour
         if (GameObject.FindGameObjectWithTag("googlePlayCanvas") == null)
         {
             Debug.Log("Google Play Canvas Gameobject created");
-            GooglePlayCanvas = Instantiate(GooglePlayCanvasPrefab) as GameObject;
+            GooglePlayCanvas = Instantiate(GooglePlayCanvasPrefab);
             DontDestroyOnLoad(GooglePlayCanvas);
         }
         else
