@@ -45,7 +45,6 @@ public class CubeSpawner : MonoBehaviour
         cube.MoveDirection = moveDirection;
 
         if(collectibleObject != null) {
-            Vector3 cPosition = collectibleObject.transform.position;
             // Uses LastCube without a null check, so this relies on a last block existing whenever
             // a collectible is assigned.
             Vector3 targetPosition = new Vector3(MovingCube.LastCube.transform.position.x, collectibleObject.transform.position.y, MovingCube.LastCube.transform.position.z);
