@@ -17,7 +17,7 @@ public class GameManager : MonoBehaviour
     private bool touchingUI;
     private bool allowTouch;
     int startCount;
-    int touchCount;
+    int heldFrames;
     [SerializeField] Material iceColor;
 
     [SerializeField] Canvas adCanvas;
@@ -169,7 +169,7 @@ public class GameManager : MonoBehaviour
                 Touch touch = Input.GetTouch(0);
                 if (!touchingUI && touch.phase == TouchPhase.Began)
                 {
-                    touchCount = 0;
+                    heldFrames = 0;
 
                     if (!MovingCube.gameOver)
                     {
@@ -217,12 +217,12 @@ public class GameManager : MonoBehaviour
                         //Hint on block swipe up
                         if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)
                         {
-                            touchCount++;
+                            heldFrames++;
                             lp = touch.position;
                             // Counts frames of a held touch, not distance; after about 10 frames
                             // the current block is frozen and, if the player can afford it, the
                             // swipe-up hint appears.
-                            if (touchCount > 10) //does the job approx.
+                            if (heldFrames > 10) //does the job approx.
                             {
                                 if (MovingCube.CurrentCube != null)
                                 {
@@ -243,7 +243,7 @@ public class GameManager : MonoBehaviour
                     {
                         if (!touchingUI)
                         {
-                            touchCount = 0;
+                            heldFrames = 0;
                             swipeUpHintCanvas.gameObject.SetActive(false);
 
                             //spawning new block or manipulating an existing one
